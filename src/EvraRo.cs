@@ -227,8 +227,16 @@ public class EvraRo : Game
         set { m_storageDeviceDiscarded = value; }
     }
 
+    /// <summary>
+    /// Leaves the music alone when that cue is the one playing; otherwise plays it as PlayMusic does.
+    /// </summary>
     public void PlayMusicIfNotAlreadyPlaying(string cueName)
     {
+        if (m_musicCue != null && m_musicCue.Name == cueName && m_musicCue.IsPlaying)
+        {
+            return;
+        }
+        PlayMusic(cueName);
     }
 
     /// <summary>

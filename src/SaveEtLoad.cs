@@ -30,7 +30,7 @@ using System.IO;
             {
                 // The reader is only closed on the normal path; an exception thrown here or from
                 // the version read skips the Close call.
-                var reader = new BinaryReader(File.OpenRead(EvraRo.Inst.Content.RootDirectory + FILENAME));
+                var reader = new BinaryReader(TitleContainer.OpenStream(EvraRo.Inst.Content.RootDirectory + FILENAME));
                 var aFileFormatVersion = reader.ReadInt32();
                 try
                 {
