@@ -72,6 +72,8 @@ internal static class Play
         StorageDevice.RootFolder = Directory.CreateTempSubdirectory("saves").FullName;
         Game = new EvraRo();
         Game.Exiting += (sender, e) => { Exits++; e.Cancel = true; };
+        // One update a frame, however long a test takes between frames.
+        Game.IsFixedTimeStep = false;
         Game.RunOneFrame();
         StartScreens = Game.ScreenManager.GetScreens();
         StartMusic = MusicCue().Name;
