@@ -30,6 +30,19 @@ public class JobTests
         return shown() ? Situation(story) : -1;
     }
 
+    static void OutsideTrial(Action action)
+    {
+        Guide.IsTrialMode = false;
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Guide.IsTrialMode = true;
+        }
+    }
+
     static string Output(Action action)
     {
         TextWriter console = Console.Out;
@@ -96,19 +109,14 @@ public class JobTests
         game.savedData.unlockedContinue2 = true;
         Play.Frames(1);
         Assert.Equal(5, menu.MenuEntries.Count);
-        try
+        OutsideTrial(() =>
         {
-            Guide.IsTrialMode = false;
             Play.Frames(1);
             Assert.Equal(0, menu.selectedEntry);
             Assert.Equal(5, menu.MenuEntries.Count);
             Play.Select(menu, 2);
             Assert.Equal(91, Situation(Play.Top));
-        }
-        finally
-        {
-            Guide.IsTrialMode = true;
-        }
+        });
     });
 
     [Fact]
@@ -140,8 +148,7 @@ public class JobTests
 
         Play.Game.savedData.unlockedContinue = true;
         Play.Game.savedData.unlockedContinue2 = true;
-        Guide.IsTrialMode = false;
-        try
+        OutsideTrial(() =>
         {
             Play.Until(() => menu.MenuEntries.Count == 5 && menu.IsActive);
             Play.Select(menu, 2);
@@ -149,11 +156,7 @@ public class JobTests
             Assert.Equal(137, Follow(Buttons.A));
             Assert.Equal(-1, Follow(Buttons.A));
             Assert.Same(menu, Play.Top);
-        }
-        finally
-        {
-            Guide.IsTrialMode = true;
-        }
+        });
     });
 
     [Fact]
@@ -171,18 +174,13 @@ public class JobTests
         Assert.Equal(60, Situation(Play.Top));
 
         // Past the trial's end, in the full game, the second checkpoint is saved too.
-        Guide.IsTrialMode = false;
-        try
+        OutsideTrial(() =>
         {
             Follow(Buttons.X);
             Assert.Equal(90, Follow(Buttons.A));
             Assert.Equal(91, Follow(Buttons.A));
             Assert.Equal(new byte[] { 1, 1 }, File.ReadAllBytes(Play.SaveFile));
-        }
-        finally
-        {
-            Guide.IsTrialMode = true;
-        }
+        });
     });
 
     [Fact]
