@@ -14,7 +14,8 @@ namespace Microsoft.Xna.Framework.Storage
         /// The device's folder: ~/.local/share/SavedGames here; tests use a folder of their own.
         /// </summary>
         internal static string RootFolder =
-            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SavedGames");
+            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData,
+                Environment.SpecialFolderOption.Create), "SavedGames");
 
         public bool IsConnected
         {
