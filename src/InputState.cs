@@ -143,8 +143,7 @@ public class InputState
             m_currentKeyboardStates[i] = Keyboard.GetState((PlayerIndex)i);
             m_currentGamePadStates[i] = GamePad.GetState((PlayerIndex)i);
 
-            // Capabilities must be read before IsAcceptablePad, which uses them together with the
-            // fresh gamepad state.
+            // Capabilities must be read before IsAcceptablePad, which uses them.
             m_capabilities[i] = GamePad.GetCapabilities((PlayerIndex)i);
 
 
@@ -460,7 +459,7 @@ public class InputState
 
     public bool IsAcceptablePad(PlayerIndex index)
     {
-        return m_currentGamePadStates[(int)index].IsConnected && m_acceptableControllers.Contains(m_capabilities[(int)index].GamePadType);
+        return m_capabilities[(int)index].IsConnected && m_acceptableControllers.Contains(m_capabilities[(int)index].GamePadType);
     }
 
     public bool isFrozen

@@ -150,5 +150,11 @@ public class FrameworkTests
         input.RemoveAllInputs();
         Assert.True(input.isFrozen);
         Assert.False(input.m_lastGamePadStates[0, 2].IsButtonDown(Buttons.B));
+
+        // A flush blanks the buttons but the plugged-in pad stays acceptable.
+        input.Update();
+        Assert.True(input.m_gamePadIsAcceptable[0]);
+        input.cpuFlush();
+        Assert.True(input.m_gamePadIsAcceptable[0]);
     });
 }
