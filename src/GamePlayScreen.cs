@@ -103,14 +103,14 @@ public class GamePlayScreen : GameScreen
         }
 
         // Each checkpoint flag is written and saved only the first time its situation is reached.
-        if (m_sitNum == 60 && !EvraRo.Inst.savedData.unlockedContinue)
+        if (m_sitNum == EvraRo.SITNUM_CONTINUE && !EvraRo.Inst.savedData.unlockedContinue)
         {
             EvraRo.Inst.savedData.unlockedContinue = true ;
             EvraRo.Inst.savedData.Save();
 
         }
 
-        if (m_sitNum == 91 && !EvraRo.Inst.savedData.unlockedContinue2)
+        if (m_sitNum == EvraRo.SITNUM_CONTINUE_2 && !EvraRo.Inst.savedData.unlockedContinue2)
         {
             EvraRo.Inst.savedData.unlockedContinue2 = true;
             EvraRo.Inst.savedData.Save();
@@ -118,7 +118,7 @@ public class GamePlayScreen : GameScreen
 
         // Runs on every entry into situation 90 in trial mode, so the buy screen is pushed again
         // each time.
-        if (m_sitNum == 90 && Guide.IsTrialMode)
+        if (m_sitNum == EvraRo.SITNUM_ENDOFDEMO && Guide.IsTrialMode)
         {
             ScreenManager.AddScreen(new BuyScreen(), m_playerIndex);
         }
@@ -160,7 +160,7 @@ public class GamePlayScreen : GameScreen
             {
                 // In situations 12 and 137, A is accepted without an exit and, after the fade,
                 // closes this screen instead of following a link.
-                if (m_texA != null || m_sitNum == 12 || m_sitNum == 137)
+                if (m_texA != null || m_sitNum == EvraRo.SITNUM_DEATH || m_sitNum == EvraRo.SITNUM_ENDOFGAME)
                 {
                     m_buttonPressed = buttonA;
                     m_buttonPressFrameNum = m_currentFrameNum;
@@ -199,7 +199,7 @@ public class GamePlayScreen : GameScreen
         // we already pressed a button, so we're listening for when to switch screens
         else if (m_currentFrameNum - m_buttonPressFrameNum >= FADE_LENGTH)
         {
-            if (m_sitNum == 12 || m_sitNum == 137)
+            if (m_sitNum == EvraRo.SITNUM_DEATH || m_sitNum == EvraRo.SITNUM_ENDOFGAME)
             {
                 if (m_buttonPressed == buttonA)
                 {

@@ -108,7 +108,7 @@ using Microsoft.Xna.Framework.Graphics;
         /// </summary>
         void newGameMenuEntrySelected(object sender, PlayerIndexEventArgs e)
         {
-            ScreenManager.AddScreen(new GamePlayScreen(1, e.PlayerIndex),e.PlayerIndex);
+            ScreenManager.AddScreen(new GamePlayScreen(EvraRo.SITNUM_DEBUT, e.PlayerIndex),e.PlayerIndex);
         }
 
         /// <summary>
@@ -116,14 +116,14 @@ using Microsoft.Xna.Framework.Graphics;
         /// </summary>
         void continuMenuEntrySelected(object sender, PlayerIndexEventArgs e)
         {
-            ScreenManager.AddScreen(new GamePlayScreen(60, e.PlayerIndex), e.PlayerIndex);
+            ScreenManager.AddScreen(new GamePlayScreen(EvraRo.SITNUM_CONTINUE, e.PlayerIndex), e.PlayerIndex);
         }
         /// <summary>
         /// Starts play at situation 91, the second checkpoint.
         /// </summary>
         void continu2MenuEntrySelected(object sender, PlayerIndexEventArgs e)
         {
-            ScreenManager.AddScreen(new GamePlayScreen(91, e.PlayerIndex), e.PlayerIndex);
+            ScreenManager.AddScreen(new GamePlayScreen(EvraRo.SITNUM_CONTINUE_2, e.PlayerIndex), e.PlayerIndex);
         }
 
         /// <summary>
