@@ -39,17 +39,17 @@ using System.IO;
                     while (true)
                     {
                         var sitNb = reader.ReadInt32();
-                        var sitCapa = reader.ReadString();
-                        var sitluBtn_typeMusique = reader.ReadInt32();
-                        var sitCarteXL = reader.ReadInt32();
-                        var sitCarteYL = reader.ReadInt32();
-                        var sitNextMap = reader.ReadInt32();
+                        var sitImageName = reader.ReadString();
+                        var sitX = reader.ReadInt32();
+                        var sitY = reader.ReadInt32();
+                        var sitB = reader.ReadInt32();
+                        var sitA = reader.ReadInt32();
                         // Defaults for fields absent in older formats, so every record gets the
                         // same constructor arguments whatever the version.
                         var sitMusique = "";
                         var sitSon = "";
-                        var sitModel3D_X = 0;
-                        var sitModel3D_Y = "1";
+                        var sitFrameLength = 0;
+                        var sitAnimationSequence = "1";
                         // Version 8 and later store music and sound names; a value that doesn't
                         // start with one of the listed prefixes, compared case-insensitively, is
                         // cleared to an empty string.
@@ -68,17 +68,17 @@ using System.IO;
                         }
                         if (aFileFormatVersion >= 9)
                         {
-                            sitModel3D_X = reader.ReadInt32();
+                            sitFrameLength = reader.ReadInt32();
                         }
                         if (aFileFormatVersion >= 10)
                         {
-                            sitModel3D_Y = reader.ReadString();
+                            sitAnimationSequence = reader.ReadString();
                         }
                         // Files before version 11 have no such flag, so records default to true.
-                        bool aEvenForPCUnlocked = true;
+                        bool sitLoopAnimation = true;
                         if (aFileFormatVersion >= 11)
                         {
-                            aEvenForPCUnlocked = reader.ReadBoolean();
+                            sitLoopAnimation = reader.ReadBoolean();
                         }
 
                         // Version 19 adds eight integers that are read only to keep the stream
@@ -95,7 +95,7 @@ using System.IO;
                             reader.ReadInt32();
                         }
 
-                        allSitus.Add(new Situation(sitNb, sitCapa, sitluBtn_typeMusique, sitCarteXL, sitCarteYL, sitNextMap, sitMusique, sitSon, sitModel3D_X, sitModel3D_Y, aEvenForPCUnlocked));
+                        allSitus.Add(new Situation(sitNb, sitImageName, sitX, sitY, sitB, sitA, sitMusique, sitSon, sitFrameLength, sitAnimationSequence, sitLoopAnimation));
                     }
                 }
                 catch
