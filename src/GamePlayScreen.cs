@@ -262,7 +262,7 @@ public class GamePlayScreen : GameScreen
                 // % 20 = 7 and 7 / 5 = 1, so character '2' selects image index 1.
                 int totalAnimationLengthInFrames = animationLength * frameLength;
 
-                int frameNumber = (int)Math.Floor((float)(m_currentFrameNum % totalAnimationLengthInFrames) / (float)(frameLength));
+                int frameNumber = (int)Math.Floor((float)(m_currentFrameNum % totalAnimationLengthInFrames) / frameLength);
                 int frameNumberInAnim = int.Parse(animationSequence.Substring(frameNumber, 1)) - 1;
 
                 // Without looping, the last image of the sequence is held once one pass has
@@ -293,7 +293,7 @@ public class GamePlayScreen : GameScreen
         }
         else if (m_timeLeftToDisplayUnlock > 0)
         {
-            float alpha = ((float)m_timeLeftToDisplayUnlock) / 30.0f;
+            float alpha = m_timeLeftToDisplayUnlock / 30.0f;
 
             EvraRo.Inst.SpriteBatch.Begin();
 

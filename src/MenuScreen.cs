@@ -103,9 +103,9 @@ public abstract class MenuScreen : GameScreen
         if (DoTransition)
         {
             if (ScreenState == ScreenState.TransitionOn)
-                itemsPosition.X += (float)transitionOffset * 256;
+                itemsPosition.X += transitionOffset * 256;
             else
-                itemsPosition.X += (float)transitionOffset * 1024;
+                itemsPosition.X += transitionOffset * 1024;
         }
 
         EvraRo.Inst.SpriteBatch.Begin();
