@@ -271,7 +271,7 @@ public class InputState
 
     
     /// <summary>
-    /// Looks back INPUTQUEUE frames to see if a button was newly pressed. It adds a small amount of
+    /// Looks back InputQueueSize frames to see if a button was newly pressed. It adds a small amount of
     /// "fuzz" to the input to make the user's input more forgiving.
     /// </summary>
     public bool IsKindaNewButtonPress(Buttons button, PlayerIndex? controllingPlayer)

@@ -37,10 +37,10 @@ class NoBuyRightsEcranAchatErrorMenuScreen : MenuScreen
         DoTransition = false;
 
         // This single entry has an empty Selected handler, so choosing it does nothing.
-        MenuEntry MenuEntrey = new MenuEntry(m_texMenu,null);
-        MenuEntrey.m_height = 75;
-        MenuEntrey.Selected += yesMenuEntrySelected;
-        MenuEntries.Add(MenuEntrey);
+        MenuEntry yes = new MenuEntry(m_texMenu,null);
+        yes.m_height = 75;
+        yes.Selected += yesMenuEntrySelected;
+        MenuEntries.Add(yes);
 
 
      
@@ -107,7 +107,7 @@ class NoBuyRightsEcranAchatErrorMenuScreen : MenuScreen
 
     public override void Draw(GameTime gameTime)
     {
-        ScreenManager.FadeBackBufferToBlack((TransitionAlpha) * 3 / 7);
+        ScreenManager.FadeBackBufferToBlack(TransitionAlpha * 3 / 7);
         base.Draw(gameTime);
 
         EvraRo.Inst.GraphicsDevice.Clear(Color.Black);
