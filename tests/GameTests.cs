@@ -7,10 +7,10 @@ using Microsoft.Xna.Framework.Input;
 using Xunit;
 
 /// <summary>
-/// Each job of the game, played through the pad from the intro on, as Program.Main starts it.
+/// What the player can do, played through the pad from the intro on, as Program.Main starts it.
 /// </summary>
 [Collection("Game")]
-public class JobTests
+public class GameTests
 {
     static int Situation(GameScreen screen)
     {
