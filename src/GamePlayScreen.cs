@@ -118,7 +118,7 @@ public class GamePlayScreen : GameScreen
 
         // Runs on every entry into situation 90 in trial mode, so the buy screen is pushed again
         // each time.
-        if (m_sitNum == EvraRo.SITNUM_ENDOFDEMO && Guide.IsTrialMode)
+        if (m_sitNum == 90 && Guide.IsTrialMode)
         {
             ScreenManager.AddScreen(new BuyScreen(), m_playerIndex);
         }

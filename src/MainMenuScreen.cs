@@ -152,7 +152,7 @@ using Microsoft.Xna.Framework.Graphics;
                 else
                     ScreenManager.AddScreen(new NoBuyRightsErrorMenuScreen(EvraRo.Inst.texMenu, e.PlayerIndex), e.PlayerIndex);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 //let screen close
             }
