@@ -271,8 +271,8 @@ public class InputState
 
     
     /// <summary>
-    /// Looks back InputQueueSize frames to see if a button was newly pressed. It adds a small amount of
-    /// "fuzz" to the input to make the user's input more forgiving.
+    /// Looks back InputQueueSize frames to see if a button was newly pressed. It adds a small amount
+    /// of "fuzz" to the input to make the user's input more forgiving.
     /// </summary>
     public bool IsKindaNewButtonPress(Buttons button, PlayerIndex? controllingPlayer)
     {
